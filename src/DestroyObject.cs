@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class DestroyObject : MonoBehaviour
+{
+  public void DestroyItself()
+  {
+    Destroy(gameObject);
+  }
+}
