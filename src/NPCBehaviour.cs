@@ -182,6 +182,7 @@ public class NPCBehaviour : MonoBehaviour
 		SwapingMeshForUpgrade();
 
 		HUD = GetComponent<bl_Hud>();
+		boxCol = GetComponent<BoxCollider>();
 		NPC_State = GetComponent<NPCStateManager>();
 		NPC_Anim = GetComponent<NPCAnimator>();
 		NPC_Mover = GetComponent<NPCMovement>();

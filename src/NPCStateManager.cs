@@ -467,6 +467,7 @@ public class NPCStateManager : MonoBehaviour {
         Destroy (behaviourType, 2f);
         Destroy (npcevent);
         StopAllCoroutines ();
+        isStarted = false;
         Destroy (StateManager, 2f);
         Destroy (GetComponent<CapsuleCollider> ());
         gameObject.name = name + "(DEAD)";

@@ -124,9 +124,8 @@ public class NPCWeapon : MonoBehaviour {
     }
 
     public void FireMeleeWeapon () {
-        // Matches the GameObject name exactly; a renamed or cloned "Giant (1)" loses the camera
-        // shake.
-        if (name == "Giant") {
+        // Giants shake the camera half a second after each blow.
+        if (NPC_Main.GetBehaviouType ().Era == NPCEra.Giant) {
             Invoke ("ShakeCamera", .5f);
         }
         // Target must be set and carry an NPCBehaviour, or this throws.

@@ -34,14 +34,16 @@ namespace UnityEngine
 
     public override bool Equals(object other)
     {
-      if (other == null) return destroyed;
-      Object o = other as Object;
-      return o != null && this == o;
+      if (other != null && !(other is Object)) return false;
+      return this == (Object)other;
     }
 
     public override int GetHashCode() { return id; }
 
     public override string ToString() { return name; }
+
+    /// <summary> The live components of that type on active objects. </summary>
+    public static T[] FindObjectsOfType<T>() where T : Object { return EngineHost.Find<T>().ToArray(); }
 
     public static void Destroy(Object obj) { Destroy(obj, 0f); }
 
