@@ -1,0 +1,132 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+public class FlyerTests
+{
+  [Fact]
+  public void PlanesThatStayInAirStrafeAttackRetreatForwardAndSearchAgain()
+  {
+    BattleScene scene = Battle.Sandbox("12|6|0", "2|1|0");
+    NPCBehaviour plane = scene.A(0);
+    NPCBehaviourType type = plane.GetBehaviouType();
+    scene.Manager.StartBattle();
+    List<NPCStates> seen = scene.Watch(plane, () => plane.State() == NPCStates.Retreat);
+    Assert.True(seen.Passes(NPCStates.FlyUp, NPCStates.Idle, NPCStates.Search, NPCStates.Chase, NPCStates.Strafe, NPCStates.Attack), string.Join(" ", seen));
+    scene.Run(1);
+    Transform point = type.RetreatPoint;
+    Assert.True(point != null && point.parent == null);
+    Assert.True(type.InAir);
+    scene.Watch(plane, () => plane.State() == NPCStates.Search);
+    scene.Run(1);
+    Assert.True(point == null && type.RetreatPoint == null);
+  }
+
+  [Fact]
+  public void PatrollingPlanesLandOnTheirShipAndTakeOffAgain()
+  {
+    BattleScene scene = Battle.Sandbox("12|10|0", "2|1|0");
+    PlaneParking parking = scene.A(0).GetComponentInChildren<PlaneParking>();
+    NPCBehaviour plane = parking.PlaneToParkBehaviour;
+    Transform deck = plane.GetBehaviouType().LandingPoint;
+    scene.Manager.StartBattle();
+    List<NPCStates> seen = scene.Watch(plane, () => plane.State() == NPCStates.FlyDown);
+    Assert.True(seen.Passes(NPCStates.FlyUp, NPCStates.Search, NPCStates.Chase, NPCStates.Attack, NPCStates.Retreat, NPCStates.FlyDown), string.Join(" ", seen));
+    scene.Run(1);
+    Assert.False(plane.GetBehaviouType().InAir);
+    scene.Watch(plane, () => plane.State() == NPCStates.FlyUp);
+    Assert.True(Vector3.Distance(deck.position, plane.transform.position) < 0.3f);
+  }
+
+  [Fact]
+  public void ChoppersFlyUpFightOnTheGroundAndFallWhenShotDown()
+  {
+    BattleScene scene = Battle.Sandbox("12|7|0", "2|1|0");
+    NPCBehaviour chopper = scene.A(0);
+    GameObject body = chopper.GetBehaviouType().ChildThrowing;
+    GameObject unit = chopper.gameObject;
+    scene.Manager.StartBattle();
+    List<NPCStates> seen = scene.Watch(chopper, () => chopper.State() == NPCStates.Attack);
+    Assert.True(seen.Passes(NPCStates.FlyUp, NPCStates.Idle, NPCStates.Search, NPCStates.Chase, NPCStates.Attack), string.Join(" ", seen));
+    chopper.ReceiveDamageDragon(1000);
+    scene.Run(60);
+    Assert.True(body.transform.parent == null);
+    Assert.Equal(new Vector3(0, 5, -5), body.GetComponent<Rigidbody>().velocity);
+    Assert.Null(unit.GetComponent<CapsuleCollider>());
+    Assert.Empty(scene.Manager.TeamA_NPC);
+    Assert.Equal(unit.name.IndexOf("(DEAD)"), unit.name.LastIndexOf("(DEAD)"));
+    Assert.Equal(10, SaveData.Instance.Gems);
+  }
+
+  [Fact]
+  public void CarsAttackThenRetreatBackwardAndSearchAgain()
+  {
+    BattleScene scene = Battle.Sandbox("12|8|0", "2|1|0");
+    NPCBehaviour car = scene.A(0);
+    scene.Manager.StartBattle();
+    List<NPCStates> seen = scene.Watch(car, () => car.State() == NPCStates.Retreat);
+    Assert.True(seen.Passes(NPCStates.Idle, NPCStates.Search, NPCStates.Chase, NPCStates.Attack, NPCStates.Retreat), string.Join(" ", seen));
+    scene.Run(1);
+    Transform point = car.GetBehaviouType().RetreatPoint;
+    Assert.True(point != null);
+    scene.Watch(car, () => car.State() == NPCStates.Search);
+    scene.Run(1);
+    Assert.True(point == null);
+  }
+
+  [Fact]
+  public void CavalryChargesAttacksAndRidesOnToItsRetreatPoint()
+  {
+    BattleScene scene = Battle.Sandbox("12|9|0", "2|1|0");
+    NPCBehaviour cavalry = scene.A(0);
+    scene.Manager.StartBattle();
+    List<NPCStates> seen = scene.Watch(cavalry, () => cavalry.State() == NPCStates.Retreat);
+    Assert.True(seen.Passes(NPCStates.Idle, NPCStates.Search, NPCStates.Chase, NPCStates.Attack, NPCStates.Retreat), string.Join(" ", seen));
+    Transform point = cavalry.GetBehaviouType().RetreatPoint;
+    scene.Run(1);
+    Assert.True(point.parent == null);
+    seen = scene.Watch(cavalry, () => cavalry.State() == NPCStates.Search);
+    scene.Run(1);
+    Assert.True(point == null);
+  }
+
+  [Fact]
+  public void WhenAShipSinksItsPlanesStayInTheAir()
+  {
+    BattleScene scene = Battle.Sandbox("12|10|0", "2|1|0");
+    NPCBehaviour ship = scene.A(0);
+    NPCBehaviour plane = ship.GetComponentInChildren<PlaneParking>().PlaneToParkBehaviour;
+    scene.Manager.StartBattle();
+    scene.Run(1);
+    Assert.Equal(new List<NPCBehaviour> { plane }, ship.PlaneStoppingPoint);
+    ship.ReceiveDamage(1000);
+    scene.Run(1);
+    Assert.Equal(AirForceTier.StayInAir, plane.GetBehaviouType().Tier);
+    Assert.Single(scene.Manager.TeamA_NPC);
+    List<NPCStates> seen = scene.Watch(plane, () => plane.State() == NPCStates.Retreat);
+    scene.Run(1);
+    Assert.True(plane.GetBehaviouType().RetreatPoint != null);
+  }
+
+  [Fact]
+  public void BulletsHandGiantsAndFlyersTheirOwnDamage()
+  {
+    BattleScene scene = Battle.Sandbox("12|1|0", "12|2|0;7|7|0;17|1|0");
+    NPCBehaviour giant = scene.B(0), chopper = scene.B(1), soldier = scene.B(2);
+    GameObject prefab = scene.Meta.MetaData[BattleScene.Rifleman].Prefab.GetComponent<NPCWeapon>().BulletPrefab;
+    foreach (NPCBehaviour target in new[] { giant, chopper, soldier })
+    {
+      NPCProjectileBullet bullet = scene.Pool.Spawn(prefab, target.transform.position, Quaternion.identity).GetComponent<NPCProjectileBullet>();
+      bullet.targetObject = target.gameObject;
+      bullet.LayerIndex = 11;
+      bullet.BulletDamage = 10;
+      scene.Run(1);
+    }
+    Assert.Equal(490f, giant.Health);
+    Assert.False(giant.IsAnimating("Damage"));
+    Assert.Equal(140f, chopper.Health);
+    Assert.Single(scene.Spawned("Sparks"));
+    Assert.Equal(140f, soldier.Health);
+    Assert.True(soldier.IsAnimating("Damage"));
+  }
+}
