@@ -82,7 +82,6 @@ public class BattleScene
     n.forMainMenu = menu;
     n.offsetPoint = Obj("OffsetPoint", prefabs);
     n.offsetPoint.AddComponent<DestroyObject>();
-    n.PoolManager = Pool.transform;
     n.Rows = n.Columns = 5;
     n.CellOffset = n.CellOffsetZ = 2;
     n.Cell = cell;
@@ -117,7 +116,6 @@ public class BattleScene
     n.BattleLoose.SetActive(false);
     n.Pause = Obj("Pause", ui);
     n.Pause.SetActive(false);
-    n.Play = Obj("Play", ui);
     n.HudSystem = Obj("HudSystem", ui);
     n.Reference = Obj("Placing", ui).AddComponent<ActiveDeactiveBattleStarted>();
     n.Reference.BattlePanel = Obj("PlacingPanel", n.Reference.transform);
@@ -131,7 +129,6 @@ public class BattleScene
     n.info.In = Obj("In", ui);
     n.info.Out = Obj("Out", ui, new Vector3(0, -300, 0));
 
-    n.Source = Obj("Source", root).AddComponent<AudioSource>();
     n.NormalGameplay = Obj("NormalGameplay", root).AddComponent<AudioSource>();
     n.NormalGameplay.Play();
     n.FightGameplay = Obj("FightGameplay", root).AddComponent<AudioSource>();
@@ -144,7 +141,6 @@ public class BattleScene
     n.camm = Obj("ActionCameraRig", root);
     Obj("ActionCamera", n.camm.transform).AddComponent<ActionCamera>();
     n.camm.SetActive(false);
-    n.Center = Obj("Center", root).transform;
 
     Meta.MetaData = new GameMeta.CharacterMeta[11];
     Material a = Mat("TeamA"), b = Mat("TeamB");
@@ -187,7 +183,6 @@ public class BattleScene
       }
       Meta.MetaData[i] = meta;
     }
-    Game.MetaOfPlayer = Meta.MetaData[Rifleman];
     DressUnits(units);
     root.gameObject.SetActive(true);
   }

@@ -117,7 +117,7 @@ namespace UnityEngine
 
     private static bool IsSerialized(FieldInfo f)
     {
-      if (f.IsStatic || f.IsNotSerialized || f.IsInitOnly) return false;
+      if (f.IsStatic || f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false)) return false;
       bool engineField = f.DeclaringType.Assembly == typeof(Object).Assembly;
       return engineField || f.IsPublic || f.IsDefined(typeof(SerializeField), false);
     }
