@@ -60,7 +60,7 @@ public static class Program
     {
       // The menu keeps no totals; it shows the fight until one side is gone.
       scene.RunUntil(() => manager.TeamACount == 0 || manager.TeamBCount == 0);
-      Console.WriteLine("After " + EngineHost.frameCount * Time.deltaTime + " s: Team A " + manager.TeamACount + " left, Team B " + manager.TeamBCount + " left");
+      Console.WriteLine("After " + (EngineHost.frameCount * Time.deltaTime).ToString("0.00") + " s: Team A " + manager.TeamACount + " left, Team B " + manager.TeamBCount + " left");
       return 0;
     }
     if (!scene.RunUntil(() => scene.ResultPanel != null))
@@ -70,7 +70,7 @@ public static class Program
     }
     GameObject panel = scene.ResultPanel;
     bool won = panel == manager.BattleCompleted;
-    Console.WriteLine((won ? "Battle completed" : "Battle lost") + " after " + EngineHost.frameCount * Time.deltaTime + " s");
+    Console.WriteLine((won ? "Battle completed" : "Battle lost") + " after " + (EngineHost.frameCount * Time.deltaTime).ToString("0.00") + " s");
     if (sandbox) Console.WriteLine(manager.SandBoxWinText.text + ", gems: " + SaveData.Instance.Gems);
     foreach (string team in new[] { "TeamA", "TeamB" })
     {
