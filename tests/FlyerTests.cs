@@ -85,7 +85,7 @@ public class FlyerTests
     Transform point = cavalry.GetBehaviouType().RetreatPoint;
     scene.Run(1);
     Assert.True(point.parent == null);
-    seen = scene.Watch(cavalry, () => cavalry.State() == NPCStates.Search);
+    scene.Watch(cavalry, () => cavalry.State() == NPCStates.Search);
     scene.Run(1);
     Assert.True(point == null);
   }
@@ -103,7 +103,7 @@ public class FlyerTests
     scene.Run(1);
     Assert.Equal(AirForceTier.StayInAir, plane.GetBehaviouType().Tier);
     Assert.Single(scene.Manager.TeamA_NPC);
-    List<NPCStates> seen = scene.Watch(plane, () => plane.State() == NPCStates.Retreat);
+    scene.Watch(plane, () => plane.State() == NPCStates.Retreat);
     scene.Run(1);
     Assert.True(plane.GetBehaviouType().RetreatPoint != null);
   }
