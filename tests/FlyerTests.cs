@@ -58,34 +58,20 @@ public class FlyerTests
     Assert.Equal(10, SaveData.Instance.Gems);
   }
 
-  [Fact]
-  public void CarsAttackThenRetreatBackwardAndSearchAgain()
+  [Theory]
+  [InlineData(BattleScene.Car)]
+  [InlineData(BattleScene.Cavalry)]
+  public void CarsAndCavalryAttackRetreatToAPointAndSearchAgain(int kind)
   {
-    BattleScene scene = Battle.Sandbox("12|8|0", "2|1|0");
-    NPCBehaviour car = scene.A(0);
+    BattleScene scene = Battle.Sandbox("12|" + kind + "|0", "2|1|0");
+    NPCBehaviour unit = scene.A(0);
     scene.Manager.StartBattle();
-    List<NPCStates> seen = scene.Watch(car, () => car.State() == NPCStates.Retreat);
+    List<NPCStates> seen = scene.Watch(unit, () => unit.State() == NPCStates.Retreat);
     Assert.True(seen.Passes(NPCStates.Idle, NPCStates.Search, NPCStates.Chase, NPCStates.Attack, NPCStates.Retreat), string.Join(" ", seen));
     scene.Run(1);
-    Transform point = car.GetBehaviouType().RetreatPoint;
-    Assert.True(point != null);
-    scene.Watch(car, () => car.State() == NPCStates.Search);
-    scene.Run(1);
-    Assert.True(point == null);
-  }
-
-  [Fact]
-  public void CavalryChargesAttacksAndRidesOnToItsRetreatPoint()
-  {
-    BattleScene scene = Battle.Sandbox("12|9|0", "2|1|0");
-    NPCBehaviour cavalry = scene.A(0);
-    scene.Manager.StartBattle();
-    List<NPCStates> seen = scene.Watch(cavalry, () => cavalry.State() == NPCStates.Retreat);
-    Assert.True(seen.Passes(NPCStates.Idle, NPCStates.Search, NPCStates.Chase, NPCStates.Attack, NPCStates.Retreat), string.Join(" ", seen));
-    Transform point = cavalry.GetBehaviouType().RetreatPoint;
-    scene.Run(1);
-    Assert.True(point.parent == null);
-    scene.Watch(cavalry, () => cavalry.State() == NPCStates.Search);
+    Transform point = unit.GetBehaviouType().RetreatPoint;
+    Assert.True(point != null && point.parent == null);
+    scene.Watch(unit, () => unit.State() == NPCStates.Search);
     scene.Run(1);
     Assert.True(point == null);
   }
