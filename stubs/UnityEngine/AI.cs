@@ -1,6 +1,9 @@
 // Stand-in for the game engine's navigation (UnityEngine.AI), not the engine itself: there is no
 // navigation mesh. An enabled agent with a destination moves its object straight toward it at
-// `speed` units a second and faces its way; every path asked for is complete.
+// `speed` units a second and faces its way, over the ground only: it keeps its height, as the
+// engine keeps an agent on its mesh. An enabled obstacle that stands on the destination cuts the
+// ground `radius` around it, so the agent stops at its edge, unless the obstacle is on the agent's
+// own object or one of its parents. Every path asked for is complete.
 using System;
 
 namespace UnityEngine.AI
@@ -18,6 +21,7 @@ namespace UnityEngine.AI
   public class NavMeshAgent : Behaviour
   {
     public float speed = 3.5f;
+    public float radius = 0.5f;
     [NonSerialized] private NavMeshPath current = new NavMeshPath();
 
     public NavMeshPath path { get { return current; } }
@@ -47,10 +51,28 @@ namespace UnityEngine.AI
     internal void Move(float deltaTime)
     {
       if (!hasPath) return;
-      Vector3 way = destination - transform.position;
-      transform.position = Vector3.MoveTowards(transform.position, destination, speed * deltaTime);
-      way.y = 0f;
+      Vector3 from = transform.position, to = destination;
+      to.y = from.y;
+      foreach (NavMeshObstacle obstacle in EngineHost.Find<NavMeshObstacle>())
+      {
+        Vector3 centre = obstacle.transform.position;
+        centre.y = from.y;
+        if (!obstacle.enabled || (to - centre).magnitude >= radius || IsOwn(obstacle.transform)) continue;
+        Vector3 away = from - centre;
+        to = away.magnitude <= radius ? from : centre + away.normalized * radius;
+      }
+      Vector3 way = to - from;
+      transform.position = Vector3.MoveTowards(from, to, speed * deltaTime);
       if (way.sqrMagnitude > 1E-06f) transform.rotation = Quaternion.LookRotation(way);
+    }
+
+    private bool IsOwn(Transform t)
+    {
+      for (Transform own = transform; own != null; own = own.parent)
+      {
+        if (own == t) return true;
+      }
+      return false;
     }
   }
 }
