@@ -84,9 +84,8 @@ public class LevelManager : MonoBehaviour
 			float zOffset = 0;
 			float colPos = 0;
 
-			// The column bound uses CellOffset but the step uses CellOffsetZ, so the column count
-			// is Columns * CellOffset / CellOffsetZ, rounded up.
-			for (float j = 0; j < Columns * CellOffset; j += CellOffsetZ)
+			// Counts columns in steps of CellOffsetZ, Columns of them.
+			for (float j = 0; j < Columns * CellOffsetZ; j += CellOffsetZ)
 			{
 				GameObject obj = Instantiate(Cell, Vector3.zero, ParentObj.transform.rotation);
 				obj.tag = ParentObj.tag;

@@ -826,7 +826,7 @@ public class NPCBehaviour : MonoBehaviour
 							// this unit; RetreatForwardCavalry relies on it already being set.
 							if (NPC_BehaviourType.RetreatPoint == null)
 							{
-								Vector3 point = new Vector3(Self.localPosition.x, Self.localPosition.y, Self.localPosition.z + NPC_BehaviourType.RetreatPointOffset);
+								Vector3 point = new Vector3(0, 0, NPC_BehaviourType.RetreatPointOffset);
 								NPC_BehaviourType.RetreatPoint = Instantiate(NPCManager.Instance.offsetPoint, Self).transform;
 								NPC_BehaviourType.RetreatPoint.localPosition = point;
 							}
@@ -1067,7 +1067,7 @@ public class NPCBehaviour : MonoBehaviour
 		NPC_BehaviourType.cooldown += 0.1f;
 		if (NPC_BehaviourType.RetreatPoint == null)
 		{
-			Vector3 point = new Vector3(Self.localPosition.x, Self.localPosition.y, Self.localPosition.z + NPC_BehaviourType.RetreatPointOffset);
+			Vector3 point = new Vector3(0, 0, NPC_BehaviourType.RetreatPointOffset);
 			NPC_BehaviourType.RetreatPoint = Instantiate(NPCManager.Instance.offsetPoint, Self).transform;
 			NPC_BehaviourType.RetreatPoint.localPosition = point;
 
@@ -1138,11 +1138,10 @@ public class NPCBehaviour : MonoBehaviour
 
 		if (NPC_BehaviourType.LandingPoint != null)
 		{
-			// Only a signed difference is checked, not its absolute value, so any landing point
-			// lying behind the unit on x and z counts as reached.
-			if (NPC_BehaviourType.LandingPoint.position.x - Self.position.x < 0.2f)
+			// The landing point counts as reached within 0.2 on both x and z.
+			if (Mathf.Abs(NPC_BehaviourType.LandingPoint.position.x - Self.position.x) < 0.2f)
 			{
-				if (NPC_BehaviourType.LandingPoint.position.z - Self.position.z < 0.2f)
+				if (Mathf.Abs(NPC_BehaviourType.LandingPoint.position.z - Self.position.z) < 0.2f)
 				{
 					NPC_State.ChangeNPCState(NPCStates.FlyDown);
 				}
@@ -1162,7 +1161,7 @@ public class NPCBehaviour : MonoBehaviour
 		NPC_BehaviourType.cooldown += 0.1f;
 		if (NPC_BehaviourType.RetreatPoint == null)
 		{
-			Vector3 point = new Vector3(Self.localPosition.x, Self.localPosition.y, Self.localPosition.z - NPC_BehaviourType.RetreatPointOffset);
+			Vector3 point = new Vector3(0, 0, -NPC_BehaviourType.RetreatPointOffset);
 			NPC_BehaviourType.RetreatPoint = Instantiate(NPCManager.Instance.offsetPoint, Self).transform;
 			NPC_BehaviourType.RetreatPoint.localPosition = point;
 			NPC_BehaviourType.RetreatPoint.parent = null;

@@ -565,7 +565,7 @@ public class NPCManager : MonoBehaviour
         {
             float z = 0f;
             float idz = 0f;
-            while (z < Columns * CellOffset)
+            while (z < Columns * CellOffsetZ)
             {
                 GameObject instantiatedCell = (GameObject)Instantiate(Cell , Vector3.zero, ParentObj.rotation);
                 instantiatedCell.tag = ParentObj.tag;

@@ -78,6 +78,26 @@ public class CampaignTests
   }
 
   [Fact]
+  public void GridsKeepTheirColumnsWhenColumnsAreSpacedOtherThanRows()
+  {
+    BattleScene scene = BattleScene.Build(2);
+    scene.Manager.CellOffsetZ = 3;
+    GameObject holder = new GameObject("WideLevelManager");
+    holder.SetActive(false);
+    LevelManager levels = holder.AddComponent<LevelManager>();
+    levels.ParentB = new GameObject("WideGrid");
+    levels.Cell = scene.LevelSetup.Cell;
+    levels.Rows = levels.Columns = 5;
+    levels.CellOffset = 2;
+    levels.CellOffsetZ = 3;
+    holder.SetActive(true);
+    scene.Run(1);
+    Assert.Equal(25, levels.ParentB.transform.childCount);
+    Assert.Equal(new Vector3(8, 0, 12), levels.ParentB.transform.GetChild(24).localPosition);
+    Assert.Equal(25, scene.Manager.ParentA.transform.childCount);
+  }
+
+  [Fact]
   public void UnitSetUpTakesTheMetaStatsTeamLayerUpgradeMeshAndFacing()
   {
     BattleScene scene = Battle.Sandbox("12|0|1", "12|0|2");

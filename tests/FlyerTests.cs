@@ -10,28 +10,35 @@ public class FlyerTests
     BattleScene scene = Battle.Sandbox("12|6|0", "2|1|0");
     NPCBehaviour plane = scene.A(0);
     NPCBehaviourType type = plane.GetBehaviouType();
+    // Both sides stand away from the origin, where a retreat point must still lie one offset from the unit.
+    plane.transform.position += new Vector3(0, 0, 30);
+    scene.B(0).transform.position += new Vector3(0, 0, 30);
     scene.Manager.StartBattle();
     List<NPCStates> seen = scene.Watch(plane, () => plane.State() == NPCStates.Retreat);
     Assert.True(seen.Passes(NPCStates.FlyUp, NPCStates.Idle, NPCStates.Search, NPCStates.Chase, NPCStates.Strafe, NPCStates.Attack), string.Join(" ", seen));
     scene.Run(1);
     Transform point = type.RetreatPoint;
     Assert.True(point != null && point.parent == null);
+    Assert.InRange(Vector3.Distance(point.position, plane.transform.position), type.RetreatPointOffset - 1, type.RetreatPointOffset + 1);
     Assert.True(type.InAir);
     scene.Watch(plane, () => plane.State() == NPCStates.Search);
     scene.Run(1);
     Assert.True(point == null && type.RetreatPoint == null);
   }
 
-  [Fact]
-  public void PatrollingPlanesLandOnTheirShipAndTakeOffAgain()
+  [Theory]
+  [InlineData("12|10|0", "2|1|0", false)]
+  [InlineData("24|1|0", "0|10|0", true)]
+  public void PatrollingPlanesLandOnTheirShipAndTakeOffAgain(string teamA, string teamB, bool shipOfTeamB)
   {
-    BattleScene scene = Battle.Sandbox("12|10|0", "2|1|0");
-    PlaneParking parking = scene.A(0).GetComponentInChildren<PlaneParking>();
+    BattleScene scene = Battle.Sandbox(teamA, teamB);
+    PlaneParking parking = (shipOfTeamB ? scene.B(0) : scene.A(0)).GetComponentInChildren<PlaneParking>();
     NPCBehaviour plane = parking.PlaneToParkBehaviour;
     Transform deck = plane.GetBehaviouType().LandingPoint;
     scene.Manager.StartBattle();
     List<NPCStates> seen = scene.Watch(plane, () => plane.State() == NPCStates.FlyDown);
     Assert.True(seen.Passes(NPCStates.FlyUp, NPCStates.Search, NPCStates.Chase, NPCStates.Attack, NPCStates.Retreat, NPCStates.FlyDown), string.Join(" ", seen));
+    Assert.True(Vector3.Distance(deck.position, plane.transform.position) < 0.3f);
     scene.Run(1);
     Assert.False(plane.GetBehaviouType().InAir);
     scene.Watch(plane, () => plane.State() == NPCStates.FlyUp);
@@ -65,12 +72,16 @@ public class FlyerTests
   {
     BattleScene scene = Battle.Sandbox("12|" + kind + "|0", "2|1|0");
     NPCBehaviour unit = scene.A(0);
+    unit.transform.position += new Vector3(0, 0, 30);
+    scene.B(0).transform.position += new Vector3(0, 0, 30);
     scene.Manager.StartBattle();
     List<NPCStates> seen = scene.Watch(unit, () => unit.State() == NPCStates.Retreat);
     Assert.True(seen.Passes(NPCStates.Idle, NPCStates.Search, NPCStates.Chase, NPCStates.Attack, NPCStates.Retreat), string.Join(" ", seen));
     scene.Run(1);
     Transform point = unit.GetBehaviouType().RetreatPoint;
     Assert.True(point != null && point.parent == null);
+    float offset = unit.GetBehaviouType().RetreatPointOffset;
+    Assert.InRange(Vector3.Distance(point.position, unit.transform.position), offset - 1, offset + 1);
     scene.Watch(unit, () => unit.State() == NPCStates.Search);
     scene.Run(1);
     Assert.True(point == null);

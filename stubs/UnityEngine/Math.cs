@@ -196,6 +196,7 @@ namespace UnityEngine
     public const float Deg2Rad = (float)(Math.PI / 180.0);
     public const float Rad2Deg = (float)(180.0 / Math.PI);
 
+    public static float Abs(float v) { return Math.Abs(v); }
     public static float Clamp(float v, float min, float max) { return v < min ? min : v > max ? max : v; }
     public static float Clamp01(float v) { return Clamp(v, 0f, 1f); }
     public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
