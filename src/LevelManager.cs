@@ -50,11 +50,11 @@ public class LevelManager : MonoBehaviour
 		{
 			// Entries read "index<d>charId<d>upgradeId"; e.g. "4|2|1" with '|' places character 2
 			// at upgrade 1 on cell 4. int.Parse throws on a malformed part.
-			string[] temp = Levels[GameManager.Instance.CurrentLevel - 1].Levels[i].Split( DelimiterChars );
+			string[] parts = Levels[GameManager.Instance.CurrentLevel - 1].Levels[i].Split( DelimiterChars );
 
-			int charId = int.Parse(temp[1]);
-			int upgId = int.Parse(temp[2]);
-			int index = int.Parse(temp[0]);
+			int charId = int.Parse(parts[1]);
+			int upgId = int.Parse(parts[2]);
+			int index = int.Parse(parts[0]);
 		
 			// Spawned 2 units above the cell's centre; index must be below GridB's child count.
 			GameObject NPCInst = Instantiate(GameMeta.Instance.MetaData[charId].Prefab,

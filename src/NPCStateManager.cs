@@ -131,11 +131,11 @@ public class NPCStateManager : MonoBehaviour {
         // Collects the planes parked on this ship so CheckShip can reroute them when it dies.
         if (NPC_Main.GetBehaviouType ().Type == NPCTypes.Ships) {
             NPC_Main.PlaneStoppingPoint = new List<NPCBehaviour> ();
-            List<PlaneParking> temp = new List<PlaneParking> ();
-            GetComponentsInChildren<PlaneParking> (temp);
+            List<PlaneParking> parkings = new List<PlaneParking> ();
+            GetComponentsInChildren<PlaneParking> (parkings);
 
-            for (int i = 0; i < temp.Count; i++) {
-                NPC_Main.PlaneStoppingPoint.Add (temp[i].PlaneToParkBehaviour);
+            for (int i = 0; i < parkings.Count; i++) {
+                NPC_Main.PlaneStoppingPoint.Add (parkings[i].PlaneToParkBehaviour);
             }
             State = NPCStates.Idle;
             isStarted = true;
