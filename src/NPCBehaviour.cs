@@ -705,8 +705,8 @@ public class NPCBehaviour : MonoBehaviour
 		// The yaw is lerped on raw Euler values, so when it crosses 0/360 it turns the long way
 		// round. A lookAtSpeed of 200 times a typical deltaTime gives a t above 1, which Lerp
 		// clamps to snap at once.
-		float num = Mathf.Lerp(Self.rotation.eulerAngles.y, rotation.eulerAngles.y, Time.deltaTime * lookAtSpeed);
-		Self.rotation = Quaternion.Euler(new Vector3(Self.rotation.eulerAngles.x, num, Self.rotation.eulerAngles.z));
+		float yaw = Mathf.Lerp(Self.rotation.eulerAngles.y, rotation.eulerAngles.y, Time.deltaTime * lookAtSpeed);
+		Self.rotation = Quaternion.Euler(new Vector3(Self.rotation.eulerAngles.x, yaw, Self.rotation.eulerAngles.z));
 		Vector3 direction = (TargetAI_T.position - Self.position).normalized;
 		angleToTarget = Vector3.Dot(direction, Self.forward);
 		return angleToTarget;
@@ -1355,25 +1355,25 @@ public class NPCBehaviour : MonoBehaviour
                 // The original meshes are hidden rather than destroyed, so the ragdoll replaces
                 // them visually while this object stays for the death handling below.
                 DeactiveMesh(mesh_renderer, skin_mesh);
-                GameObject NPCNow = Instantiate(NPC_BehaviourType.RagDoll, transform.position, transform.rotation);
+                GameObject ragdoll = Instantiate(NPC_BehaviourType.RagDoll, transform.position, transform.rotation);
 
                 List<SkinnedMeshRenderer> skin_meshed = new List<SkinnedMeshRenderer>();
                 List<MeshRenderer> mesh_re = new List<MeshRenderer>();
-                NPCNow.GetComponentsInChildren<SkinnedMeshRenderer>(skin_meshed);
-                NPCNow.GetComponentsInChildren<MeshRenderer>(mesh_re);
+                ragdoll.GetComponentsInChildren<SkinnedMeshRenderer>(skin_meshed);
+                ragdoll.GetComponentsInChildren<MeshRenderer>(mesh_re);
 
                 ChangeMaterial(mesh_re, skin_meshed, CharacterId);
 
                 break;
             case DeadType.ByReplacingObject:
 
-                GameObject NPCNowNow = Instantiate(NPC_BehaviourType.DeadReplacement, transform.position, transform.rotation);
+                GameObject replacement = Instantiate(NPC_BehaviourType.DeadReplacement, transform.position, transform.rotation);
 
                 List<SkinnedMeshRenderer> skin_meshedNew = new List<SkinnedMeshRenderer>();
                 List<MeshRenderer> mesh_reNew = new List<MeshRenderer>();
 
-                NPCNowNow.GetComponentsInChildren<SkinnedMeshRenderer>(skin_meshedNew);
-                NPCNowNow.GetComponentsInChildren<MeshRenderer>(mesh_reNew);
+                replacement.GetComponentsInChildren<SkinnedMeshRenderer>(skin_meshedNew);
+                replacement.GetComponentsInChildren<MeshRenderer>(mesh_reNew);
 
                 ChangeMaterial(mesh_reNew, skin_meshedNew, CharacterId);
                 gameObject.AddComponent<DeathMovement>();
@@ -1442,12 +1442,12 @@ public class NPCBehaviour : MonoBehaviour
     #endregion
     /// <summary>
     /// Change the look of NPC when generated using meta's. 
-    /// We need num cause at last index its random meta.
+    /// We need metaIndex because at last index its random meta.
     /// </summary>
     /// <param name="mesh_render"></param>
     /// <param name="skin_meshed"></param>
-    /// <param name="num"></param>
-    private void ChangeMaterial(List<MeshRenderer> mesh_render, List<SkinnedMeshRenderer> skin_meshed, int num)
+    /// <param name="metaIndex"></param>
+    private void ChangeMaterial(List<MeshRenderer> mesh_render, List<SkinnedMeshRenderer> skin_meshed, int metaIndex)
     {
         for (int i = 0; i < mesh_render.Count; i++)
         {
@@ -1458,16 +1458,16 @@ public class NPCBehaviour : MonoBehaviour
                 if (!mesh_render[i].material.name.Contains("_Edit"))
                 {
                     // Materials whose name contains "_Edit" are kept; all others get the team
-                    // material from meta entry num, which must be a valid index into the meta
+                    // material from meta entry metaIndex, which must be a valid index into the meta
                     // list.
-                    mesh_render[i].material = GameMeta.GetMetaList()[num].TeamA;
+                    mesh_render[i].material = GameMeta.GetMetaList()[metaIndex].TeamA;
                 }
             }
             else if (Team == NPCTeams.TeamB)
             {
                 if (!mesh_render[i].material.name.Contains("_Edit"))
                 {
-                    mesh_render[i].material = GameMeta.GetMetaList()[num].TeamB;
+                    mesh_render[i].material = GameMeta.GetMetaList()[metaIndex].TeamB;
                 }
             }
 
@@ -1478,14 +1478,14 @@ public class NPCBehaviour : MonoBehaviour
             {
                 if (!skin_meshed[i].material.name.Contains("_Edit"))
                 {
-                    skin_meshed[i].material = GameMeta.GetMetaList()[num].TeamA;
+                    skin_meshed[i].material = GameMeta.GetMetaList()[metaIndex].TeamA;
                 }
             }
             else if (Team == NPCTeams.TeamB)
             {
                 if (!skin_meshed[i].material.name.Contains("_Edit"))
                 {
-                    skin_meshed[i].material = GameMeta.GetMetaList()[num].TeamB;
+                    skin_meshed[i].material = GameMeta.GetMetaList()[metaIndex].TeamB;
                 }
             }
 
@@ -1547,8 +1547,8 @@ public class NPCBehaviour : MonoBehaviour
 	public void LookAtCustom(float LookSpeed, Transform target)
 	{
 		Quaternion rotation = Quaternion.LookRotation(target.position - Self.position);
-		float num = Mathf.Lerp(Self.rotation.eulerAngles.y, rotation.eulerAngles.y, Time.deltaTime * LookSpeed);
-		this.Self.rotation = Quaternion.Euler(new Vector3(Self.rotation.eulerAngles.x, num, Self.rotation.eulerAngles.z));
+		float yaw = Mathf.Lerp(Self.rotation.eulerAngles.y, rotation.eulerAngles.y, Time.deltaTime * LookSpeed);
+		this.Self.rotation = Quaternion.Euler(new Vector3(Self.rotation.eulerAngles.x, yaw, Self.rotation.eulerAngles.z));
 	}
 	#endregion
 
