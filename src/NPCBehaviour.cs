@@ -777,7 +777,7 @@ public class NPCBehaviour : MonoBehaviour
 							AttackTime = 0.0f;
 							NPC_Weapon.Target = TargetAI_T;
 							NPC_Weapon.FireWeapon();
-							if (Clip != null) { float vol = UnityEngine.Random.Range(0.3f, 0.8f); Source.volume = vol; Source.PlayOneShot(Clip);}
+							if (Clip != null) { Source.volume = UnityEngine.Random.Range(0.3f, 0.8f); Source.PlayOneShot(Clip);}
 						}
 					}
 					else

@@ -567,7 +567,7 @@ public class NPCManager : MonoBehaviour
             float idz = 0f;
             while (z < Columns * CellOffsetZ)
             {
-                GameObject instantiatedCell = (GameObject)Instantiate(Cell , Vector3.zero, ParentObj.rotation);
+                GameObject instantiatedCell = Instantiate(Cell , Vector3.zero, ParentObj.rotation);
                 instantiatedCell.tag = ParentObj.tag;
                 // Checkerboard: cells where row plus column is odd get M1, the rest get M2.
                 if ((((int)idx + (int)idz) % 2) == 1)

@@ -17,7 +17,6 @@ public class NPCMaterial : MonoBehaviour
     public void Init()
     {
         NPC_Main = GetComponentInParent<NPCBehaviour>();
-        SkinnedMeshRenderer smr;
-        smr = GetComponent<SkinnedMeshRenderer>();
+        SkinnedMeshRenderer smr = GetComponent<SkinnedMeshRenderer>();
     }
 }
