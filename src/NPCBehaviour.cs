@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using PathologicalGames;
 
 /// <summary>
-/// Main NPC controller (v2) in C# NEW.
+/// Main NPC controller.
 /// 
 /// </summary>
 [RequireComponent(typeof(BoxCollider),typeof(AudioSource))]
