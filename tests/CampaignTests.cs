@@ -137,10 +137,7 @@ public class CampaignTests
   [Fact]
   public void StartBattleWithAnEmptySideOnlyShowsThePopUp()
   {
-    BattleScene scene = BattleScene.Build(1, true);
-    scene.Run(1);
-    scene.PlaceArmy(NPCTeams.TeamA, "12|0|0");
-    scene.Run(2);
+    BattleScene scene = Battle.Sandbox("12|0|0", "");
     scene.Manager.StartBattle();
     scene.Run(20);
     PopUpInfo info = scene.Manager.info;
